@@ -171,10 +171,14 @@ namespace com.ZensaRo.DoJaBuilder2
 
 		/// <summary>
 		/// Returns true when the name already exists in any of the four lists, so a user attribute
-		/// can never shadow a required or optional one.
+		/// can never shadow a required or optional one. exceptiveSt, the name being edited, is not
+		/// counted.
 		/// </summary>
 		internal bool DuplicationCheck(string attName, string exceptiveSt)
 		{
+			if(attName.Equals(exceptiveSt)){
+				return false;
+			}
 			if(this.mustAttList.Contains(attName) || 
 				this.mayAttList.Contains(attName) || 
 				this.doja2MayAttList.Contains(attName) || 

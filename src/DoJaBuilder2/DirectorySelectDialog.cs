@@ -30,13 +30,14 @@ namespace com.ZensaRo.DoJaBuilder2
 
 
 		/// <summary>
-		/// The setter only seeds the initial selection on load. The getter reads the tree instead
-		/// and throws when no node is selected.
+		/// The setter seeds the initial selection on load. The getter returns the path of the node
+		/// selected last, which stays after the dialog has closed: under Mono the tree lets go of
+		/// its selection when its window is destroyed.
 		/// </summary>
 		public string SelectedPath
 		{
 			set{this.selectedPath = value;}
-			get{return dirTreeView.SelectedNode.FullPath;}
+			get{return this.selectedPath;}
 		}
 
 
@@ -44,6 +45,9 @@ namespace com.ZensaRo.DoJaBuilder2
 		{
 			InitializeComponent();
 
+			// FullPath joins the nodes with the system's separator, so that it is a real path on
+			// Linux too, where the one drive "/" then shows as an empty root.
+			this.dirTreeView.PathSeparator = Path.DirectorySeparatorChar.ToString();
 			this.CreateTreeNodes();
 		}
 
@@ -262,6 +266,7 @@ namespace com.ZensaRo.DoJaBuilder2
 				this.pathLabel.Text = "";
 			}
 			this.dirTextBox.Text = e.Node.Text;
+			this.selectedPath = e.Node.FullPath;
 
 		}
 

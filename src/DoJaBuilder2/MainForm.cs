@@ -41,7 +41,7 @@ namespace com.ZensaRo.DoJaBuilder2 {
 		private System.Windows.Forms.ToolBarButton executeToolBarButton;
 		private System.Windows.Forms.ToolBarButton clearToolBarButton;
 		private System.Windows.Forms.ToolBarButton settingToolBarButton;
-		private System.Windows.Forms.RichTextBox textBox1;
+		private ConsoleTextBox textBox1;
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ToolBarButton toolBarButton3;
 		private System.Windows.Forms.ContextMenu executeContextMenu;
@@ -158,7 +158,7 @@ namespace com.ZensaRo.DoJaBuilder2 {
 			this.toolBarButton3 = new System.Windows.Forms.ToolBarButton();
 			this.clearToolBarButton = new System.Windows.Forms.ToolBarButton();
 			this.imageList1 = new System.Windows.Forms.ImageList(this.components);
-			this.textBox1 = new System.Windows.Forms.RichTextBox();
+			this.textBox1 = new ConsoleTextBox();
 			this.contextMenu1 = new System.Windows.Forms.ContextMenu();
 			this.copyMenuItem = new System.Windows.Forms.MenuItem();
 			this.menuItem2 = new System.Windows.Forms.MenuItem();
@@ -534,6 +534,9 @@ namespace com.ZensaRo.DoJaBuilder2 {
 				int width  = int.Parse(resourceList["width"].ToString());
 				int height = int.Parse(resourceList["height"].ToString());
 				this.ClientSize = new Size(width, height);
+				// The saved size is already scaled; scaling it again at each start (as under Mono,
+				// whose font differs from the designed one) would grow the window every time.
+				this.AutoScale = false;
 				this.foreWidth  = width;
 				this.foreHeight = height;
 				if(!H_L) {
@@ -1148,7 +1151,9 @@ namespace com.ZensaRo.DoJaBuilder2 {
 							}
 							StreamWriter proguardWriter = null;
 							try {
-								proguardWriter = new StreamWriter(System.IO.File.OpenWrite(proguardConfigFileInfo.FullName), System.Text.Encoding.Default);
+								// Under Mono Encoding.Default is UTF-8 with a byte order mark, which ProGuard
+								// refuses, so UTF-8 is then written without it.
+								proguardWriter = new StreamWriter(System.IO.File.OpenWrite(proguardConfigFileInfo.FullName), System.Text.Encoding.Default.GetPreamble().Length > 0 ? new System.Text.UTF8Encoding(false) : System.Text.Encoding.Default);
 								System.Text.StringBuilder proguardSb = new System.Text.StringBuilder();
 								System.Text.StringBuilder libJarSb = new System.Text.StringBuilder();
 								libJarSb.Append("-libraryjars ");
@@ -1514,6 +1519,12 @@ namespace com.ZensaRo.DoJaBuilder2 {
 		#endregion
 		#region ダイアログの生成
 		private void ShowBuildErrorDialog() {
+			// The build thread shows it on the window's own thread: under Mono a dialog opened on
+			// another thread stops the window's message loop.
+			if(this.InvokeRequired) {
+				this.Invoke(new MethodInvoker(ShowBuildErrorDialog));
+				return;
+			}
 			MessageBox.Show( this, "ビルド中にエラーが発生しました", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error );
 			this.Cursor = Cursors.Default;
 		}

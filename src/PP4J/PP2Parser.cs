@@ -119,8 +119,12 @@ namespace com.ZensaRo.PP4J
 						if(!childIsAcceptable){
 							// check acceptable where Line class is Elifine.
 							childIsAcceptable = curLine.AcceptableCheck();
+							curLine.IsAcceptable = childIsAcceptable;
 						}
-						curLine.IsAcceptable = childIsAcceptable;
+						else{
+							// Once an earlier branch was accepted, later elif branches are off.
+							curLine.IsAcceptable = false;
+						}
 
 						result.Append(this[i].GetProcessedText());
 					}
@@ -355,12 +359,11 @@ namespace com.ZensaRo.PP4J
 											"かっこが閉じていません : Line " + lineNo);
 									}
 
-									// The group is left only when a symbol directly precedes ')'
-									// in the same token.
+									// A symbol that directly precedes ')' in the same token is
+									// added first, then the group is left.
 									if(symbolStartIndex > -1){
 										AddSymbol(curExp, splitSt[i].Substring(
 											symbolStartIndex, (j - symbolStartIndex)));
-										curExp = curExp.Parent;
 
 										// If !() syntax...
 										if(hasNotFlag){
@@ -368,6 +371,7 @@ namespace com.ZensaRo.PP4J
 											hasNotFlag = false;
 										}
 									}
+									curExp = curExp.Parent;
 
 									symbolStartIndex = -1;
 									isFirstChar = false;
@@ -463,6 +467,24 @@ namespace com.ZensaRo.PP4J
 		/// <summary>
 		/// An #endif line is only echoed back as a comment.
 		/// </summary>
+		internal override string GetProcessedText()
+		{
+			return (PP4J.COMMENT_ST + text + PP4J.NEW_LINE_ST);
+		}
+
+
+		internal override void SyntaxCheck(int lineNo)
+		{
+			// Do nothing.
+		}
+	}
+
+	/// <summary>
+	/// A #define line is only echoed back as a comment. PP4J collects the symbol as it reads the
+	/// line.
+	/// </summary>
+	internal class DefineLine : LineBase
+	{
 		internal override string GetProcessedText()
 		{
 			return (PP4J.COMMENT_ST + text + PP4J.NEW_LINE_ST);
