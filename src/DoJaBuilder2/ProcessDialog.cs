@@ -117,7 +117,7 @@ namespace com.ZensaRo.DoJaBuilder2
 			// ProcessDialog
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 12);
-			this.ClientSize = new System.Drawing.Size(296, 88);
+			this.ClientSize = new System.Drawing.Size(296, 100);
 			this.ControlBox = false;
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 				this.cancelButton,

@@ -129,7 +129,7 @@ namespace com.ZensaRo.DoJaBuilder2
 			// 
 			// label4
 			// 
-			this.label4.Location = new System.Drawing.Point(8, 208);
+			this.label4.Location = new System.Drawing.Point(8, 180);
 			this.label4.Name = "label4";
 			this.label4.Size = new System.Drawing.Size(128, 16);
 			this.label4.Text = "エミュレータ:";
@@ -248,7 +248,7 @@ namespace com.ZensaRo.DoJaBuilder2
 				this.executeNameColumn,
 				this.executeApplicationColumn,
 				this.executeArgColumn});
-			this.executeDataGridView.Location = new System.Drawing.Point(8, 228);
+			this.executeDataGridView.Location = new System.Drawing.Point(8, 200);
 			this.executeDataGridView.Name = "executeDataGridView";
 			this.executeDataGridView.Size = new System.Drawing.Size(504, 120);
 			this.executeDataGridView.TabIndex = 13;
@@ -272,7 +272,7 @@ namespace com.ZensaRo.DoJaBuilder2
 			// 
 			// okButton
 			// 
-			this.okButton.Location = new System.Drawing.Point(328, 360);
+			this.okButton.Location = new System.Drawing.Point(328, 332);
 			this.okButton.Name = "okButton";
 			this.okButton.Size = new System.Drawing.Size(88, 24);
 			this.okButton.TabIndex = 14;
@@ -282,7 +282,7 @@ namespace com.ZensaRo.DoJaBuilder2
 			// cancelButton
 			// 
 			this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.cancelButton.Location = new System.Drawing.Point(424, 360);
+			this.cancelButton.Location = new System.Drawing.Point(424, 332);
 			this.cancelButton.Name = "cancelButton";
 			this.cancelButton.Size = new System.Drawing.Size(88, 24);
 			this.cancelButton.TabIndex = 15;
@@ -292,7 +292,7 @@ namespace com.ZensaRo.DoJaBuilder2
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 12);
 			this.CancelButton = this.cancelButton;
-			this.ClientSize = new System.Drawing.Size(520, 392);
+			this.ClientSize = new System.Drawing.Size(520, 364);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {
 				this.cancelButton,
 				this.okButton,

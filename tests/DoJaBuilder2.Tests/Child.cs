@@ -28,9 +28,13 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 			info.UseShellExecute = false;
 			info.RedirectStandardError = true;
 			Process child = Process.Start(info);
-			string error = child.StandardError.ReadToEnd();
-			child.WaitForExit();
-			Assert.True(child.ExitCode == 0, error);
+			System.Threading.Tasks.Task<string> error = child.StandardError.ReadToEndAsync();
+			// A window thread that hangs can keep the child from exiting.
+			if(!child.WaitForExit(300000)){
+				child.Kill();
+				child.WaitForExit();
+			}
+			Assert.True(child.ExitCode == 0, error.Result);
 			return true;
 		}
 
