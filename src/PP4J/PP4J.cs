@@ -38,7 +38,7 @@ namespace com.ZensaRo.PP4J
 		public void DoParse(string path)
 		{
 			source = new Source();
-			// #define takes effect from its line on, whichever block it stands in.
+			// A #define counts whichever block it stands in.
 			ArrayList defineList = new ArrayList();
 			Hashtable defineReplaceHash = new Hashtable();
 			LineBase curLine = source;
@@ -80,6 +80,8 @@ namespace com.ZensaRo.PP4J
 							break;
 					}
 					newLine.Text = directive;
+					// Every line shares one list and one table, which hold every #define of the
+					// file by the time the lines are written.
 					newLine.DefineList = defineList;
 					newLine.DefineReplaceHash = defineReplaceHash;
 					newLine.SyntaxCheck(lineNo);

@@ -19,7 +19,7 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 	internal static class UI
 	{
 		/// <summary>
-		/// Dismisses the launch-count warning that every start shows.
+		/// Dismisses a warning (警告): the launch-count one that every start shows, or a refusal.
 		/// </summary>
 		internal static readonly Action<Form> DismissWarning = f => {
 			Assert.Equal("警告", f.Text);
