@@ -110,12 +110,13 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 		}
 
 		/// <summary>
-		/// A fresh working folder, so that the program's "../apps" lies inside it, and no saved
-		/// settings.
+		/// A fresh working folder, so that the program's "../apps" lies inside it, and none of the
+		/// files that an earlier start saved.
 		/// </summary>
 		internal static string NewWorkDir()
 		{
 			File.Delete(Path.Combine(Application.StartupPath, "DoJaBuilder2_Setting.resources"));
+			File.Delete(Path.Combine(Application.StartupPath, "DoJaBuilder2.resources"));
 			string dir = Path.Combine(Path.GetTempPath(), "DoJaBuilder2.Tests", Guid.NewGuid().ToString("N"), "run");
 			Directory.CreateDirectory(dir);
 			Environment.CurrentDirectory = dir;
