@@ -1608,6 +1608,8 @@ namespace com.ZensaRo.DoJaBuilder2 {
 				while((readStr = executeStream.ReadLine()) != null) {
 					this.textBox1.AppendText(readStr + Environment.NewLine);
 				}
+				// stderr is read to its end before the streams are closed, or its last lines are lost.
+				errorReadThread.Join();
 				proc.Close();
 			} catch(Exception) {
 			} finally {
