@@ -263,12 +263,20 @@ namespace com.ZensaRo.DoJaBuilder2
 		}
 
 		/// <summary>
-		/// A name already used in any list is refused.
+		/// A name already used in any list, other than exceptiveSt, is refused with a warning.
 		/// </summary>
+		private bool RefuseDuplication(string exceptiveSt)
+		{
+			if(attManager.DuplicationCheck(nameTextBox.Text, exceptiveSt)){
+				ShowWarningDialog("属性名 \"" + nameTextBox.Text + "\" は既に使われています。");
+				return true;
+			}
+			return false;
+		}
+
 		private void addButton_Click(object sender, System.EventArgs e)
 		{
-			if(attManager.DuplicationCheck(nameTextBox.Text, null)){
-				ShowWarningDialog("属性名 \"" + nameTextBox.Text + "\" は既に使われています。");
+			if(RefuseDuplication(null)){
 				return;
 			}
 			attManager.AddUserAttribute(nameTextBox.Text, valueTextBox.Text);
@@ -295,8 +303,7 @@ namespace com.ZensaRo.DoJaBuilder2
 				attManager.EditDoJa2MayAttribute(key, valueTextBox.Text);
 			}
 			else{
-				if(attManager.DuplicationCheck(nameTextBox.Text, key)){
-					ShowWarningDialog("属性名 \"" + nameTextBox.Text + "\" は既に使われています。");
+				if(RefuseDuplication(key)){
 					return;
 				}
 				attManager.EditUserAttribute(key, nameTextBox.Text, valueTextBox.Text);
