@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Collections;
+using System.Text.RegularExpressions;
 
 namespace com.ZensaRo.PP4J
 {
@@ -88,6 +89,14 @@ namespace com.ZensaRo.PP4J
 
 		internal abstract string GetProcessedText();
 		internal abstract void SyntaxCheck(int lineNo);
+
+		/// <summary>
+		/// Replaces symbol in text only where it stands as a whole Java name, not inside a longer one.
+		/// </summary>
+		protected static string ReplaceSymbol(string text, string symbol, string val)
+		{
+			return Regex.Replace(text, @"(?<![\w$])" + Regex.Escape(symbol) + @"(?![\w$])", val.Replace("$", "$$"));
+		}
 
 	}
 
@@ -203,9 +212,7 @@ namespace com.ZensaRo.PP4J
 				symbol = defineList[i].ToString();
 				if(defineReplaceHash.ContainsKey(symbol)){
 					string val = defineReplaceHash[symbol].ToString();
-					// This is plain substring replacement, so a symbol that occurs inside a longer
-					// name is replaced as well.
-					text = text.Replace(symbol, val);
+					text = ReplaceSymbol(text, symbol, val);
 				}
 			}
 

@@ -16,7 +16,7 @@ namespace com.ZensaRo.PP4J
 					if (defineReplaceHash.ContainsKey(target))
 					{
 						String replace = defineReplaceHash[target].ToString();
-						text = text.Replace(target, replace);
+						text = ReplaceSymbol(text, target, replace);
 					}
 				}
 			}

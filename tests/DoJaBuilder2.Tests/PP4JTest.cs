@@ -98,6 +98,18 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 		}
 
 		[Fact]
+		public void ReplacesOnlyWholeNames()
+		{
+			string error;
+			Assert.Equal(
+				new string[]{"//#define MAX 10", "//#define MODEL", "//#define MODE DEBUG", "//#define CUR \"$0\"",
+					"int MAXIMUM = 10;", "//#if MODEL", "String s = \"$0\";", "//#endif"},
+				Process(new string[]{"#define MAX 10", "#define MODEL", "#define MODE DEBUG", "#define CUR \"$0\"",
+					"int MAXIMUM = MAX;", "#if MODEL", "String s = CUR;", "#endif"}, false, out error));
+			Assert.Null(error);
+		}
+
+		[Fact]
 		public void ReportsSyntaxErrorsWithTheirLineAndWritesWhatWasRead()
 		{
 			string error;
