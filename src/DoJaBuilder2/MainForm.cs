@@ -1157,18 +1157,18 @@ namespace com.ZensaRo.DoJaBuilder2 {
 								System.Text.StringBuilder proguardSb = new System.Text.StringBuilder();
 								System.Text.StringBuilder libJarSb = new System.Text.StringBuilder();
 								libJarSb.Append("-libraryjars ");
-								// The library list is joined with a fixed ';'. The trailing one is
+								// The library list is joined with Path.PathSeparator. The trailing one is
 								// trimmed below; with no lib files only corePath remains.
-								libJarSb.Append(corePath + ";");
+								libJarSb.Append(corePath + Path.PathSeparator);
 								System.IO.FileInfo[] jarFiles = projLibDirInfo.GetFiles("*.jar");
 								for(int i = 0; i < jarFiles.Length; i++) {
-									libJarSb.Append(jarFiles[i].FullName + ";");
+									libJarSb.Append(jarFiles[i].FullName + Path.PathSeparator);
 								}
 								System.IO.FileInfo[] zipFiles = projLibDirInfo.GetFiles("*.zip");
 								for(int i = 0; i < zipFiles.Length; i++) {
-									libJarSb.Append(zipFiles[i].FullName + ";");
+									libJarSb.Append(zipFiles[i].FullName + Path.PathSeparator);
 								}
-								if(libJarSb.ToString().EndsWith(";")) {
+								if(libJarSb.ToString().EndsWith(Path.PathSeparator.ToString())) {
 									proguardSb.Append(libJarSb.ToString().Substring(0, libJarSb.Length - 1));
 								} else {
 									proguardSb.Append(libJarSb.ToString());

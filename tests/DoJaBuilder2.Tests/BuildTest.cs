@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -32,7 +33,7 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 		private static readonly string COUNTER = string.Join("\n",
 			"public class Counter {",
 			"	static int total;",
-			"	static void add(int n) {",
+			"	public static void add(int n) {",
 			"		total += n;",
 			"		if (total > 100) {",
 			"			total = 0;",
@@ -148,6 +149,41 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 			}
 			Assert.False(File.Exists(Bin2("TMP_Hello.jar")));
 			AssertJamSizeIsJarLength();
+		}
+
+		private static readonly Action<Form> ToggleObfuscation = f => {
+			CheckBox obfuscate = (CheckBox)UI.Find(f, "useRetroGuardCheckBox");
+			obfuscate.Checked = !obfuscate.Checked;
+			UI.Click(f, "okButton");
+		};
+
+		[Fact]
+		public void BuildsWithoutObfuscationAndAgainstALibJar()
+		{
+			if(Child.Start(this)){
+				return;
+			}
+			Run(() => {
+					UI.Call(form, "envMenuItem_Click", null, EventArgs.Empty);
+					UI.Call(form, "DoBuild", true);
+					Assert.Contains("プロジェクト \"Hello\" のビルドは正常に終了しました。", Console);
+					using(ZipArchive jar = ZipFile.OpenRead(Bin2("Hello.jar")))
+					using(ZipArchive lib = ZipFile.Open(Path.Combine(root, "apps/Hello/lib/ext.jar"), ZipArchiveMode.Create)){
+						MemoryStream hello = new MemoryStream();
+						jar.GetEntry("Hello.class").Open().CopyTo(hello);
+						Assert.True(Contains(hello.ToArray(), "\u0001\u0000\u0008StackMap"));
+						// Counter becomes the lib JAR's class that the source calls.
+						using(Stream counter = lib.CreateEntry("Counter.class").Open()){
+							jar.GetEntry("Counter.class").Open().CopyTo(counter);
+						}
+					}
+					File.Delete(Path.Combine(root, "apps/Hello/src/Counter.java"));
+					UI.Call(form, "envMenuItem_Click", null, EventArgs.Empty);
+					UI.Call(form, "DoBuild", true);
+					Assert.Equal(2, Regex.Matches(Console, "プロジェクト \"Hello\" のビルドは正常に終了しました。").Count);
+				},
+				ToggleObfuscation,
+				ToggleObfuscation);
 		}
 
 		[Fact]
