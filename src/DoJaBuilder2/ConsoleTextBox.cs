@@ -6,7 +6,8 @@ namespace com.ZensaRo.DoJaBuilder2
 	/// <summary>
 	/// MainForm's console. The build and emulator threads append to it; under Mono a RichTextBox
 	/// that scrolls from another thread can wait forever on its window's thread, so AppendText is
-	/// carried out on that thread.
+	/// carried out on that thread. Under Mono SelectAll selects nothing once AppendText has added
+	/// text that ends with a line break, so it selects the whole text by its length instead.
 	/// </summary>
 	public class ConsoleTextBox : System.Windows.Forms.RichTextBox
 	{
@@ -18,6 +19,11 @@ namespace com.ZensaRo.DoJaBuilder2
 			else{
 				base.AppendText(text);
 			}
+		}
+
+		public new void SelectAll()
+		{
+			this.Select(0, this.TextLength);
 		}
 	}
 }

@@ -208,6 +208,24 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 		}
 
 		[Fact]
+		public void ConsoleSelectsCopiesAndClearsTheBuildOutput()
+		{
+			if(Child.Start(this)){
+				return;
+			}
+			Run(() => {
+				UI.Call(form, "DoBuild", true);
+				RichTextBox console = (RichTextBox)UI.Field(form, "textBox1");
+				UI.Call(form, "selectAllMenuItem_Click", null, EventArgs.Empty);
+				Assert.Equal(console.Text, console.SelectedText);
+				UI.Call(form, "copyMenuItem_Click", null, EventArgs.Empty);
+				Assert.Equal(console.Text, Clipboard.GetText());
+				UI.Call(form, "clearMenuItem_Click", null, EventArgs.Empty);
+				Assert.Equal("", console.Text);
+			});
+		}
+
+		[Fact]
 		public void ExecuteRunsTheEmulatorEntry()
 		{
 			if(Child.Start(this)){

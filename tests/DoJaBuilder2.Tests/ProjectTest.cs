@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
+using System.Drawing;
 using System.IO;
+using System.Resources;
 using System.Windows.Forms;
 using Xunit;
 
@@ -29,6 +32,36 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 					Assert.Equal(MainForm.APPLICATION_URL, UI.Find(f, "urlLabel").Text);
 					UI.Click(f, "okButton");
 				});
+		}
+
+		[Fact]
+		public void ExitSavesTheSizeAndTheNextStartIsStillLocked()
+		{
+			if(Child.Start(this)){
+				return;
+			}
+			UI.NewWorkDir();
+			UI.Run(() => {
+					MainForm form = new MainForm();
+					form.Show();
+					form.ClientSize = new Size(600, 280);
+					UI.Call(form, "exitMenuItem_Click", null, EventArgs.Empty);
+					Hashtable saved = new Hashtable();
+					using(ResourceReader reader = new ResourceReader(Path.Combine(Application.StartupPath, "DoJaBuilder2.resources"))){
+						foreach(DictionaryEntry entry in reader){
+							saved[entry.Key] = entry.Value;
+						}
+					}
+					Assert.Equal(600, (int)saved["width"]);
+					Assert.Equal(280, (int)saved["height"]);
+					form = new MainForm();
+					form.Show();
+					Assert.Equal(new Size(600, 280), form.ClientSize);
+					Assert.False(((MenuItem)UI.Field(form, "newMenuItem")).Enabled);
+					form.Dispose();
+				},
+				UI.DismissWarning,
+				UI.DismissWarning);
 		}
 
 		[Fact]
