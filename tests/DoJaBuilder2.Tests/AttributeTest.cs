@@ -33,11 +33,7 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 					form.Dispose();
 				},
 				UI.DismissWarning,
-				f => {
-					UI.Find(f, "projectNameTextBox").Text = "Hello";
-					UI.Find(f, "classNameTextBox").Text = "Hello";
-					UI.Click(f, "okButton");
-				},
+				UI.NewHello,
 				f => UI.Click(f, "okButton"),
 				f => {
 					Edit(f, "AppVer", "1.5", "editButton");

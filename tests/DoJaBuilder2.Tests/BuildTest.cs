@@ -69,11 +69,6 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 				grid.Rows.Add("none", repo + "/stubs/emulator", "-i %PROJ-DIR%/none.jam");
 				UI.Click(f, "okButton");
 			};
-			Action<Form> newProject = f => {
-				UI.Find(f, "projectNameTextBox").Text = "Hello";
-				UI.Find(f, "classNameTextBox").Text = "Hello";
-				UI.Click(f, "okButton");
-			};
 			UI.Run(() => {
 					form = new MainForm();
 					form.Show();
@@ -84,7 +79,7 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 					steps();
 					form.Dispose();
 				},
-				new Action<Form>[]{UI.DismissWarning, settings, newProject, f => UI.Click(f, "okButton")}.Concat(handlers).ToArray());
+				new Action<Form>[]{UI.DismissWarning, settings, UI.NewHello, f => UI.Click(f, "okButton")}.Concat(handlers).ToArray());
 		}
 
 		private string Console

@@ -26,6 +26,15 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 			f.Close();
 		};
 
+		/// <summary>
+		/// Fills the new project dialog for the project "Hello" with the main class Hello.
+		/// </summary>
+		internal static readonly Action<Form> NewHello = f => {
+			Find(f, "projectNameTextBox").Text = "Hello";
+			Find(f, "classNameTextBox").Text = "Hello";
+			Click(f, "okButton");
+		};
+
 		internal static void Run(Action steps, params Action<Form>[] handlers)
 		{
 			Queue<Action<Form>> queue = new Queue<Action<Form>>(handlers);
