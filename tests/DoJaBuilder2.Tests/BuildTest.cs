@@ -263,6 +263,7 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 					UI.Call(form, "DoBuild", true);
 					Assert.Contains("Counter.java:1: error:", Console);
 					Assert.Contains("Error : コンパイル処理中にエラーが発生しました。", Console);
+					UI.WaitForDialogs();
 				},
 				DismissError,
 				DismissError);

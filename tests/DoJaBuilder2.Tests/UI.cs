@@ -35,9 +35,11 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 			Click(f, "okButton");
 		};
 
+		private static Queue<Action<Form>> queue;
+
 		internal static void Run(Action steps, params Action<Form>[] handlers)
 		{
-			Queue<Action<Form>> queue = new Queue<Action<Form>>(handlers);
+			queue = new Queue<Action<Form>>(handlers);
 			List<Form> handled = new List<Form>();
 			Exception error = null;
 			bool done = false;
@@ -86,6 +88,19 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 				throw new Exception(error.Message, error);
 			}
 			Assert.Empty(queue);
+		}
+
+		/// <summary>
+		/// Runs the steps' messages, as the program's own loop would, until every dialog that a
+		/// handler waits for has opened: the build thread's error message can come after DoBuild
+		/// has returned.
+		/// </summary>
+		internal static void WaitForDialogs()
+		{
+			for(int i = 0; i < 200 && queue.Count > 0; i++){
+				Application.DoEvents();
+				Thread.Sleep(100);
+			}
 		}
 
 		internal static void Click(Form f, string name)
