@@ -212,7 +212,9 @@ namespace com.ZensaRo.PP4J
 				symbol = defineList[i].ToString();
 				if(defineReplaceHash.ContainsKey(symbol)){
 					string val = defineReplaceHash[symbol].ToString();
-					text = ReplaceSymbol(text, symbol, val);
+					// The line starts with its keyword, which stays as it is even where a symbol
+					// has the same name, such as "elif".
+					text = keyword + ReplaceSymbol(text.Substring(keyword.Length), symbol, val);
 				}
 			}
 
@@ -418,8 +420,8 @@ namespace com.ZensaRo.PP4J
 			if(curExp != rootExpression){
 				throw new InvalidSyntaxException("構文が終了していません : Line " + lineNo);
 			}
-			// An expression must not end with an operator, as in "A ==".
-			if(rootExpression[(rootExpression.ChildCount - 1)] is OperatorSyntax){
+			// An expression must not be empty or end with an operator, as in "A ==".
+			if(rootExpression.ChildCount == 0 || rootExpression[(rootExpression.ChildCount - 1)] is OperatorSyntax){
 				throw new InvalidSyntaxException("構文が終了していません : Line " + lineNo);
 			}
 		} 

@@ -107,6 +107,11 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 				Process(new string[]{"#define MAX 10", "#define MODEL", "#define MODE DEBUG", "#define CUR \"$0\"",
 					"int MAXIMUM = MAX;", "#if MODEL", "String s = CUR;", "#endif"}, false, out error));
 			Assert.Null(error);
+
+			// A symbol named like a keyword leaves the directive's keyword as it is.
+			Assert.Equal(new string[]{"//#define elif true", "//#if A", "//#elif true", "int b;", "//#endif"},
+				Process(new string[]{"#define elif true", "#if A", "#elif elif", "int b;", "#endif"}, false, out error));
+			Assert.Null(error);
 		}
 
 		[Fact]
