@@ -286,9 +286,9 @@ namespace com.ZensaRo.DoJaBuilder2
 							this.doja2MayAttList.SetByIndex(this.doja2MayAttList.IndexOfKey(name), val);
 						}
 						else{
-							// Unknown names become user attributes. A repeated unknown name makes
-							// Add throw, which ends the parse.
-							this.userAttList.Add(name, val);
+							// Unknown names become user attributes. A repeated name keeps its last
+							// value, as the known ones do.
+							this.userAttList[name] = val;
 						}
 					}
 				}

@@ -197,33 +197,41 @@ namespace com.ZensaRo.DoJaBuilder2
 			for(int i = 0; i < drives.Length; i++){
 				DirectoryInfo dirInfo = new DirectoryInfo(drives[i]);
 
-				if(dirInfo.Attributes != FileAttributes.ReadOnly){
-					DirectoryNode driveNode = 
-						new DirectoryNode(drives[i].Replace(dirTreeView.PathSeparator, ""));
-					driveNode.ImageIndex = 0;
-					driveNode.SelectedImageIndex = 0;
+				try{
+					// Reading the attributes of a drive that is not ready throws as well.
+					if(dirInfo.Attributes != FileAttributes.ReadOnly){
+						DirectoryNode driveNode = 
+							new DirectoryNode(drives[i].Replace(dirTreeView.PathSeparator, ""));
+						driveNode.ImageIndex = 0;
+						driveNode.SelectedImageIndex = 0;
 
-					try{
 						this.AddSubDirectoryNodes(driveNode, drives[i]);
 						dirTreeView.Nodes.Add(driveNode);
 					}
-					catch(IOException){
-						// If the drive is not ready to read...
-					}
+				}
+				catch(IOException){
+					// If the drive is not ready to read...
 				}
 			}
 		}
 
 		/// <summary>
 		/// Only folders whose attributes are exactly Directory, or Directory plus ReadOnly, are
-		/// added. Any other flag, such as Hidden or System, excludes a folder.
+		/// added. Any other flag, such as Hidden or System, excludes a folder. A folder that the
+		/// user may not read gets no sub-directories.
 		/// </summary>
 		private void AddSubDirectoryNodes(DirectoryNode rootNode, string path)
 		{
 			DirectoryInfo dirInfo = new DirectoryInfo(path);
 			
 			// Gets a sub-directory list.
-			DirectoryInfo[] subDir = dirInfo.GetDirectories();
+			DirectoryInfo[] subDir;
+			try{
+				subDir = dirInfo.GetDirectories();
+			}
+			catch(UnauthorizedAccessException){
+				return;
+			}
 
 			int arrayLength = subDir.Length;
 			for(int i = 0; i < arrayLength; i++){

@@ -732,7 +732,7 @@ namespace com.ZensaRo.DoJaBuilder2 {
 		private void exitMenuItem_Click(object sender, System.EventArgs e) {
 			// Dispose also writes the main resource file, so exiting through the menu saves the
 			// size and counter.
-			this.Dispose(true);
+			this.Dispose();
 		}
 		// 環境設定
 		private void envMenuItem_Click(object sender, System.EventArgs e) {
@@ -923,15 +923,16 @@ namespace com.ZensaRo.DoJaBuilder2 {
 		/// ビルド
 		/// </summary>
 		private void DoBuild(bool isBuild) {
-			// The worker thread starts before ShowDialog blocks. The worker closes processDialog
-			// on every exit path, which ends the modal loop here.
+			// The dialog is reset before the worker thread starts, and the worker starts before
+			// ShowDialog blocks. The worker closes processDialog on every exit path, which ends
+			// the modal loop here.
 			this.isBuild = isBuild;
 			Thread subThread = new Thread(new ThreadStart(DoBuildProc));
-			subThread.Start();
 			// ダイアログの生成
 			processDialog.Message = "";
 			processDialog.ProcessValue = 0;
 			processDialog.IsCancel = false;
+			subThread.Start();
 			processDialog.ShowDialog(this);
 		}
 		private void DoBuildProc() {
@@ -1018,7 +1019,8 @@ namespace com.ZensaRo.DoJaBuilder2 {
 						// CLASSPATH.txtがあるかどうかをチェック
 						FileInfo classPathFileInfo = new FileInfo(MainForm.projDirInfo.FullName + Path.DirectorySeparatorChar + MainForm.projBin2DirPath + Path.DirectorySeparatorChar + "CLASSPATH.txt");
 						if(classPathFileInfo.Exists) {
-							corePath = doRead(classPathFileInfo.FullName);
+							// The file's last line break is no part of the path.
+							corePath = doRead(classPathFileInfo.FullName).Trim();
 							this.textBox1.AppendText("    CLASSPATHを \"" + corePath + "\" に置き換えました。" + Environment.NewLine);
 						} else {
 							corePath = (string)settingResourceList["ClassPath"];
@@ -1611,7 +1613,8 @@ namespace com.ZensaRo.DoJaBuilder2 {
 				// stderr is read to its end before the streams are closed, or its last lines are lost.
 				errorReadThread.Join();
 				proc.Close();
-			} catch(Exception) {
+			} catch(Exception ex) {
+				this.textBox1.AppendText(ex.Message + Environment.NewLine + "Error : 実行中にエラーが発生しました。" + Environment.NewLine);
 			} finally {
 				if(executeStream != null) {
 					try {
@@ -1673,6 +1676,19 @@ namespace com.ZensaRo.DoJaBuilder2 {
 		/// </summary>
 		public void Append4ReadString(string text) {
 			this.textBox1.AppendText(text);
+		}
+		/// <summary>
+		/// The build thread sets the cursor as well, so it is set on the window's own thread.
+		/// </summary>
+		public new Cursor Cursor {
+			get { return base.Cursor; }
+			set {
+				if(this.InvokeRequired) {
+					this.BeginInvoke(new MethodInvoker(delegate { base.Cursor = value; }));
+				} else {
+					base.Cursor = value;
+				}
+			}
 		}
 	}
 }

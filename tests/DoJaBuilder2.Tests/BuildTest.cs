@@ -42,6 +42,7 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 			"}");
 
 		private string root;
+		private string repo;
 		private MainForm form;
 
 		/// <summary>
@@ -51,7 +52,7 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 		private void Run(Action steps, params Action<Form>[] handlers)
 		{
 			root = UI.NewWorkDir();
-			string repo = Application.StartupPath;
+			repo = Application.StartupPath;
 			while(!Directory.Exists(Path.Combine(repo, "stubs"))){
 				repo = Path.GetDirectoryName(repo);
 			}
@@ -128,7 +129,12 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 			if(Child.Start(this)){
 				return;
 			}
-			Run(() => UI.Call(form, "DoBuild", true));
+			Run(() => {
+				// CLASSPATH.txt in bin2 replaces the class library; it ends in a line break.
+				File.WriteAllText(Bin2("CLASSPATH.txt"), repo + "/stubs/doja.jar\n");
+				UI.Call(form, "DoBuild", true);
+			});
+			Assert.Contains("CLASSPATHを \"" + repo + "/stubs/doja.jar\" に置き換えました。", Console);
 			Assert.Contains("プロジェクト \"Hello\" のビルドは正常に終了しました。", Console);
 			string pp = File.ReadAllText(Path.Combine(root, "apps/Hello/ppsrc/Hello.java"));
 			Assert.Contains("//			Counter.add(-i);", pp);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -57,6 +58,12 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 					foreach(TreeNode node in tree.Nodes[0].Nodes){
 						if(node.Text == "tmp"){
 							tree.SelectedNode = node;
+						}
+						// /proc/1 holds folders that this user may not list, such as map_files
+						// here; they are shown without sub-folders.
+						if(node.Text == "proc"){
+							node.Expand();
+							node.Nodes.Cast<TreeNode>().First(n => n.Text == "1").Expand();
 						}
 					}
 					UI.Click(f, "okButton");
