@@ -11,7 +11,7 @@ namespace com.ZensaRo.PP4J
 	/// </summary>
 	abstract internal class LineBase
 	{
-		protected ArrayList chileList = new ArrayList();
+		protected ArrayList childList = new ArrayList();
 
 		protected LineBase parent = null;
 		protected string text = null;
@@ -34,7 +34,7 @@ namespace com.ZensaRo.PP4J
 			set{
 				defineList = value;
 
-				int listSize = chileList.Count;
+				int listSize = childList.Count;
 				for(int i = 0; i < listSize; i++){
 					this[i].DefineList = value;
 				}
@@ -46,7 +46,7 @@ namespace com.ZensaRo.PP4J
 			set{
 				defineReplaceHash = value;
 
-				int listSize = chileList.Count;
+				int listSize = childList.Count;
 				for(int i = 0; i < listSize; i++){
 					this[i].DefineReplaceHash = value;
 				}
@@ -60,12 +60,12 @@ namespace com.ZensaRo.PP4J
 
 		internal LineBase this[int index]
 		{
-			get{return (LineBase)chileList[index];}
+			get{return (LineBase)childList[index];}
 		}
 
 		internal int ChildCount
 		{
-			get{return chileList.Count;}
+			get{return childList.Count;}
 		}
 
 		internal bool IsAcceptable
@@ -74,7 +74,7 @@ namespace com.ZensaRo.PP4J
 			set{
 				isAcceptable = value;
 
-				for(int i = 0; i < chileList.Count; i++){
+				for(int i = 0; i < childList.Count; i++){
 					this[i].IsAcceptable = value;
 				}
 			}
@@ -83,7 +83,7 @@ namespace com.ZensaRo.PP4J
 
 		internal void AddChildLine(LineBase child)
 		{
-			chileList.Add(child);
+			childList.Add(child);
 		}
 
 
@@ -113,20 +113,20 @@ namespace com.ZensaRo.PP4J
 			StringBuilder result = 
 				new StringBuilder(PP4J.COMMENT_ST + this.text + PP4J.NEW_LINE_ST);
 
-			int size = chileList.Count;
+			int size = childList.Count;
 			// If parent line is acceptable...
 			if(isAcceptable){
 				// Child line acceptable flag.
 				bool childIsAcceptable = false;
 
 				for(int i = 0; i < size; i++){
-					// If ChildLine class is Elifine...
-					if(chileList[i] is ElifLine){
-						ElifLine curLine = (ElifLine)chileList[i];
+					// If ChildLine class is ElifLine...
+					if(childList[i] is ElifLine){
+						ElifLine curLine = (ElifLine)childList[i];
 
 						// If #elif statement is not come off.
 						if(!childIsAcceptable){
-							// check acceptable where Line class is Elifine.
+							// check acceptable where Line class is ElifLine.
 							childIsAcceptable = curLine.AcceptableCheck();
 							curLine.IsAcceptable = childIsAcceptable;
 						}
@@ -137,9 +137,9 @@ namespace com.ZensaRo.PP4J
 
 						result.Append(this[i].GetProcessedText());
 					}
-					// If ChildLine class is Elseine...
-					else if(chileList[i] is ElseLine){
-						ElseLine curLine = (ElseLine)chileList[i];
+					// If ChildLine class is ElseLine...
+					else if(childList[i] is ElseLine){
+						ElseLine curLine = (ElseLine)childList[i];
 
 						// If #else statement is not come off.
 						if(childIsAcceptable){
@@ -150,10 +150,10 @@ namespace com.ZensaRo.PP4J
 
 						result.Append(this[i].GetProcessedText());
 					}
-					// If ChildLine class is Ifline...
-					else if(chileList[i] is IfLine){
-						// check acceptable where Line class is Ifline.
-						IfLine curLine = (IfLine)chileList[i];
+					// If ChildLine class is IfLine...
+					else if(childList[i] is IfLine){
+						// check acceptable where Line class is IfLine.
+						IfLine curLine = (IfLine)childList[i];
 						childIsAcceptable = curLine.AcceptableCheck();
 						curLine.IsAcceptable = childIsAcceptable;
 
@@ -223,10 +223,9 @@ namespace com.ZensaRo.PP4J
 				(keywordNum + keyword.Length), 
 				text.Length - (keywordNum + keyword.Length)).Trim();
 
-			string lastSt = content;
 			// Operators must be separated by whitespace. For example, "A&&B" stays one token and
 			// fails the character check on '&'.
-			string[] splitSt = lastSt.Split(new Char[]{' ', '\t'});
+			string[] splitSt = content.Split(new Char[]{' ', '\t'});
 			bool operatorOverlap = false;
 			rootExpression = new ExpressionSyntax();
 			ExpressionSyntax curExp = rootExpression;

@@ -13,7 +13,7 @@ namespace com.ZensaRo.PP4J
 		{
 			StringBuilder stringBuffer = new StringBuilder();
 			bool preLineAcceptable = false;
-			for(int i=chileList.Count, j=0; j<i; j++)
+			for(int i=childList.Count, j=0; j<i; j++)
 			{
 				if(this[j] is ElifLine)
 				{
