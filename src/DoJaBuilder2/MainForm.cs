@@ -109,7 +109,7 @@ namespace com.ZensaRo.DoJaBuilder2 {
 			InitProc();
 		}
 
-		// 後始末をする垢にあらゆるリソースを開放します。
+		// 後始末をする際にあらゆるリソースを開放します。
 		protected override void Dispose( bool disposing ) {
 			// サイズのみを各リソースファイルに保存
 			DoMainResourceWrite();
@@ -500,17 +500,17 @@ namespace com.ZensaRo.DoJaBuilder2 {
 					}
 					// MenuBar
 					MenuItem menuItem4Execute = new MenuItem((string)settingResourceList[nKey4ExecuteName] + prxStr);
-					// Index must equal i. executeMemuItems_Click reads it back to find
+					// Index must equal i. executeMenuItems_Click reads it back to find
 					// "ExecuteApplication-i" and "ExecuteArg-i".
 					menuItem4Execute.Index = i;
-					menuItem4Execute.Click += new EventHandler(executeMemuItems_Click);
+					menuItem4Execute.Click += new EventHandler(executeMenuItems_Click);
 					this.executeMenuItem.MenuItems.Add(menuItem4Execute);
 					// 右クリックメニュー
 					MenuItem menuItem4Execute2 = new MenuItem((string)settingResourceList[nKey4ExecuteName]);
 					// The right-click copy has no mnemonic suffix but keeps the same Index, so
 					// both menus start the same emulator entry.
 					menuItem4Execute2.Index = i;
-					menuItem4Execute2.Click += new EventHandler(executeMemuItems_Click);
+					menuItem4Execute2.Click += new EventHandler(executeMenuItems_Click);
 					this.executeContextMenu.MenuItems.Add(menuItem4Execute2);
 				}
 				isExecuteSettinged = true;
@@ -766,12 +766,12 @@ namespace com.ZensaRo.DoJaBuilder2 {
 						// MenuBar
 						MenuItem menuItem4Execute = new MenuItem((string)settingResourceList[nKey4ExecuteName] + prxStr);
 						menuItem4Execute.Index = i;
-						menuItem4Execute.Click += new EventHandler(executeMemuItems_Click);
+						menuItem4Execute.Click += new EventHandler(executeMenuItems_Click);
 						this.executeMenuItem.MenuItems.Add(menuItem4Execute);
 						// 右クリックメニュー
 						MenuItem menuItem4Execute2 = new MenuItem((string)settingResourceList[nKey4ExecuteName]);
 						menuItem4Execute2.Index = i;
-						menuItem4Execute2.Click += new EventHandler(executeMemuItems_Click);
+						menuItem4Execute2.Click += new EventHandler(executeMenuItems_Click);
 						this.executeContextMenu.MenuItems.Add(menuItem4Execute2);
 					}
 					isExecuteSettinged = true;
@@ -1063,8 +1063,8 @@ namespace com.ZensaRo.DoJaBuilder2 {
 							this.textBox1.AppendText(compileErrStr + Environment.NewLine);
 							isCompileError = true;
 						}
-					} catch(Exception eComile) {
-						this.textBox1.AppendText(eComile.Message + Environment.NewLine);
+					} catch(Exception eCompile) {
+						this.textBox1.AppendText(eCompile.Message + Environment.NewLine);
 						processDialog.Close();
 						this.textBox1.AppendText("Error : コンパイル処理中にエラーが発生しました。" + Environment.NewLine);
 						ShowBuildErrorDialog();
@@ -1568,7 +1568,7 @@ namespace com.ZensaRo.DoJaBuilder2 {
 			aboutDialog.Dispose();
 		}
 
-		private void executeMemuItems_Click(object sender, System.EventArgs e) {
+		private void executeMenuItems_Click(object sender, System.EventArgs e) {
 			// Index matches the number in the settings keys, as set when the menus were built.
 			selectedExecuteItemIndex = ((MenuItem)sender).Index;
 			Thread subThread = new Thread(new ThreadStart(DoExecute));

@@ -235,10 +235,10 @@ namespace com.ZensaRo.DoJaBuilder2.Tests
 			Run(() => {
 				UI.Call(form, "DoBuild", true);
 				Menu.MenuItemCollection items = ((MenuItem)UI.Field(form, "executeMenuItem")).MenuItems;
-				UI.Call(form, "executeMemuItems_Click", items[0], EventArgs.Empty);
+				UI.Call(form, "executeMenuItems_Click", items[0], EventArgs.Empty);
 				WaitForConsole("Starting Hello from " + Bin2("Hello.jar"));
 				// What the emulator writes to stderr reaches the console too.
-				UI.Call(form, "executeMemuItems_Click", items[1], EventArgs.Empty);
+				UI.Call(form, "executeMenuItems_Click", items[1], EventArgs.Empty);
 				WaitForConsole("usage: emulator -i APP.jam");
 			});
 			Assert.Contains("/stubs/emulator\" -i " + Bin2("Hello.jam"), Console);
